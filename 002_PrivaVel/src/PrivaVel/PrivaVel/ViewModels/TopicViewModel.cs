@@ -1,0 +1,109 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using Ixmenia.Shared;
+using System;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace PrivaVel.ViewModels
+{
+    public partial class TopicViewModel : BaseViewModel
+    {
+        public TopicViewModel()
+        {
+            Topics = new ObservableCollection<Selecttopics>();
+            MyTopics = new ObservableCollection<LectureplansView>();
+            Plan = new Lectureplan();
+            Subtopics = new ObservableCollection<SelectSubtopics>();
+        }
+
+        Ixmenia.Shared.CourseList course;
+        public Ixmenia.Shared.CourseList Course { get { return course; } set { SetProperty(ref course, value); } }
+
+        Ixmenia.Shared.SubjectList subject;
+        public Ixmenia.Shared.SubjectList Subject { get { return subject; } set { SetProperty(ref subject, value); } }
+
+        ObservableCollection<Selecttopics> topics;
+        public ObservableCollection<Selecttopics> Topics { get { return topics; } set { SetProperty(ref topics, value); } }
+
+        public ObservableCollection<Selecttopics> AllTopics { get; set; }
+
+        [ObservableProperty]
+        ObservableCollection<SelectSubtopics> subtopics;
+
+        public ObservableCollection<LectureplansView> MyTopics { get; set; }
+
+        public Lectureplan Plan { get; set; }
+
+        public Command Delete { get; set; }
+
+        [RelayCommand]
+        private void DeletePlan(int id)
+        {
+            IsBusy = true;
+            var flag = Task.Run(async () => {
+                return await dataStore.DeletePlan(id);
+            }).Result;
+            IsBusy = false;
+        }
+
+        [RelayCommand]
+        private async void SelectTopics()
+        {
+            IsBusy = true;
+            var topics = await dataStore.GeTopics(Course.Id, Subject.Id);
+            Topics.Clear();
+            foreach (var item in topics)
+            {
+                Topics.Add(item);
+            }
+            AllTopics = new ObservableCollection<Selecttopics>(Topics);
+            OnPropertyChanged("Topics");
+            IsBusy = false;
+        }
+
+        [RelayCommand]
+        private async void SelectSubTopics(int id)
+        {
+            IsBusy = true;
+
+            var subtopics = await dataStore.GeSubTopics(id);
+            Subtopics.Clear();
+            foreach (var item in subtopics)
+            {
+                Subtopics.Add(item);
+            }
+
+            OnPropertyChanged("Subtopics");
+            IsBusy = false;
+        }
+
+        [RelayCommand]
+        private async void LoadMyTopics()
+        {
+            IsBusy = true;
+
+            var plans = await dataStore.GeMyPlans();
+            MyTopics.Clear();
+            foreach (var item in plans)
+            {
+                MyTopics.Add(item);
+            }
+
+            OnPropertyChanged("MyTopics");
+            IsBusy = false;
+        }
+
+        [RelayCommand]
+        private async void PostMyPlans()
+        {
+            IsBusy = true;
+
+            await dataStore.PostPlan(Plan);
+            await Shell.Current.GoToAsync("ConfirmPlan");
+
+            IsBusy = false;
+        }
+    }
+}

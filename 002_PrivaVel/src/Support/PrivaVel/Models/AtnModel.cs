@@ -1,0 +1,7 @@
+namespace PrivaVel.Models
+{
+    public class AtnModel
+    {
+        public string Title { get; set; }
+    }
+}

@@ -1,0 +1,5 @@
+using Ixmenia.Shared;
+
+namespace PrivaVel.Models
+{
+}

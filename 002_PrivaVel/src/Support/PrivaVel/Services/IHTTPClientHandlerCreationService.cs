@@ -1,0 +1,9 @@
+using System.Net.Http;
+
+namespace PrivaVel.Services
+{
+    public interface IHTTPClientHandlerCreationService
+    {
+        HttpClientHandler GetInsecureHandler();
+    }
+}

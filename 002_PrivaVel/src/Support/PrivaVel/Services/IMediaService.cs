@@ -1,0 +1,7 @@
+namespace PrivaVel.Services
+{
+    public interface IMediaService
+    {
+        byte[] ResizeImage(byte[] imageData, float width, float height);
+    }
+}

@@ -1,0 +1,47 @@
+using Ixmenia.Shared;
+using PrivaVel.ViewModels;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PrivaVel.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SelectSub : ContentPage
+    {
+		AtnViewModel viewModel;
+        CourseList course1;
+        int _option;
+        public SelectSub(CourseList course,int option =0)
+        {
+            InitializeComponent();
+            viewModel = new AtnViewModel();
+            course1 = course;
+            Title = course.Cname;
+            _option = option;
+        }
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+            viewModel.LoadSubjectCommand.Execute(course1.Id);
+            dlist.ItemsSource = viewModel.SubjectList;
+		}
+
+        private async void dlist_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if(e.CurrentSelection!=null && e.CurrentSelection.Count > 0)
+            {
+               
+                SubjectList item = e.CurrentSelection[0] as SubjectList;
+                if (_option == 0)
+                {
+                    await Navigation.PushAsync(new GenAtn(course1, item));
+                }
+                else
+                {
+                    await Navigation.PushAsync(new Addtopic(course1, item));
+                }
+            }
+        }
+    }
+}
