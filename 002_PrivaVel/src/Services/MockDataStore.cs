@@ -14,10 +14,10 @@ namespace PrivaVel.Services
     public class MockDataStore
     {
         HttpClient client;
-        public string RestUrl = "https://api-a.college.example";
-        public readonly string RestUrl1 = "https://api-a.college.example";
-        public readonly string RestUrl2 = "https://api-b.college.example";
-        public readonly string RestUrl3 = "https://api-c.college.example";
+        public string RestUrl = Environment.GetEnvironmentVariable("RESTURL1") ?? "https://api-a.college.example";
+        public readonly string RestUrl1 = Environment.GetEnvironmentVariable("RESTURL1") ?? "https://api-a.college.example";
+        public readonly string RestUrl2 = Environment.GetEnvironmentVariable("RESTURL2") ?? "https://api-b.college.example";
+        public readonly string RestUrl3 = Environment.GetEnvironmentVariable("RESTURL3") ?? "https://api-c.college.example";
                        
         public MockDataStore()
         {

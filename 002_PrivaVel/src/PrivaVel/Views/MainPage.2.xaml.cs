@@ -18,27 +18,9 @@ namespace PrivaVel.Views
         private Frame b8;
         private Frame b6;
 
-        public MainPage()
-        {
-            InitializeComponent();
-            this.Title = "Dashboard";
-        }
-        
-
         protected override bool OnBackButtonPressed()
         {
             return true;
-        }
-
-        private async void ToolbarItem_Clicked(object sender, System.EventArgs e)
-        {
-            Data.UserInfo.Clear();
-            await Shell.Current.GoToAsync(nameof(LoginPage));
-        }
-
-        private async void Button_Clicked(object sender, System.EventArgs e)
-        {
-            await Shell.Current.GoToAsync(nameof(AlertPage));
         }
 
         private void InitializeComponent()

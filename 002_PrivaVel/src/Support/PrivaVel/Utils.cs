@@ -4,7 +4,7 @@ using Xamarin.Essentials;
 namespace PrivaVel
 {
 
-    public class MyUtils
+    public static class MyUtils
     {
         public static int LoginId => Preferences.Get("loginid", -1);
         
@@ -18,7 +18,7 @@ namespace PrivaVel
         
         public static Teachers teacher;
 
-        public static string GetDate2(System.DateTime? date)
+        public static string GetDate2(this System.DateTime? date)
         {
             return date.Value.ToString("yyyy-MM-ddT00:00:00");
         }

@@ -28,15 +28,15 @@ namespace PrivaVel.Views
                     await Navigation.PushAsync(new RepByDate());
                     break;
                 case "new":
-                    if (Models.MyUtils.UserType == "TEACHER")
+                    if (MyUtils.UserType == "TEACHER")
                     {
                         await Shell.Current.GoToAsync("SelectCourse");
                     }
-                    if (Models.MyUtils.UserType == "HOSTAL")
+                    if (MyUtils.UserType == "HOSTAL")
                     {
                         await Navigation.PushAsync(new GenAtn(2));
                     }
-                    if (Models.MyUtils.UserType == "DRIVER")
+                    if (MyUtils.UserType == "DRIVER")
                     {
                         await Navigation.PushAsync(new GenAtn(3));
                     }

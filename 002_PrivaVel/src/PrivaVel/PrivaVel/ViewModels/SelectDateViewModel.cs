@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Ixmenia.Shared;
 using PrivaVel.Models;
 using PrivaVel.Services;
-using IxmeniaMobile_Common.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
 using Ixmenia.Shared;
-using PrivaVel.Localization;
 using PrivaVel.Services;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -3,7 +3,6 @@ using PrivaVel.ViewModels;
 using System;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.TizenSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace PrivaVel.Views
