@@ -1,6 +1,7 @@
 // The college group's shared models for courses, students, attendance and lecture plans (the app's Ixmenia.Shared library).
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 
 namespace Ixmenia.Shared
 {
@@ -50,14 +51,16 @@ namespace Ixmenia.Shared
         public string College { get; set; }
     }
 
-    public class AtnViewList
+    public class AtnViewList : INotifyPropertyChanged
     {
+        string attendance;
         public int Id { get; set; }
         public string Regno { get; set; }
         public string Name { get; set; }
         public string Fname { get; set; }
         public string Rollno { get; set; }
-        public string Attendance { get; set; }
+        public string Attendance { get => attendance; set { attendance = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Attendance))); } }
+        public event PropertyChangedEventHandler PropertyChanged;
     }
 
     public class Students

@@ -209,6 +209,7 @@ private void LoadBalanceLeave()
             return response;
         }
         public Command OpenAction { get; set; }
+        public Command OpenAttach { get; set; }
 
     }
 }

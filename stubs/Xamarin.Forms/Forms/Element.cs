@@ -278,7 +278,9 @@ namespace Xamarin.Forms
 
     public class Frame : ContentView
     {
-        public float CornerRadius { get; set; } = -1;
+        public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(float), typeof(Frame), -1f);
+
+        public float CornerRadius { get => (float)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
         public bool HasShadow { get; set; } = true;
         public Color BorderColor { get; set; } = Color.Default;
         public Color OutlineColor { get => BorderColor; set => BorderColor = value; }

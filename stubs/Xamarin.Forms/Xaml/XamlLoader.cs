@@ -382,6 +382,8 @@ namespace Xamarin.Forms.Xaml
             object Arg(string key, bool positional = true)
             {
                 var found = args.FirstOrDefault(a => a.Key == key).Value ?? (positional ? args.FirstOrDefault(a => a.Key == null).Value : null);
+                if (found != null && found.StartsWith(Quoted, StringComparison.Ordinal))
+                    return found.Substring(1);
                 return found != null && found.StartsWith("{") ? Markup(context, element, found) : found;
             }
             switch (name)
@@ -444,7 +446,10 @@ namespace Xamarin.Forms.Xaml
             return (name, args);
         }
 
-        static string Unquote(string text) => text.Length > 1 && text.StartsWith("'") && text.EndsWith("'") ? text.Substring(1, text.Length - 2) : text;
+        const string Quoted = "\u0001";
+
+        // A quoted value is taken as it stands, braces and all.
+        static string Unquote(string text) => text.Length > 1 && text.StartsWith("'") && text.EndsWith("'") ? Quoted + text.Substring(1, text.Length - 2) : text;
     }
 
     // Conversions from XAML text and between bound values, as Forms' type converters do.
@@ -516,7 +521,7 @@ namespace Xamarin.Forms.Xaml
                 var n = Numbers(text);
                 return new Size(n[0], n[1]);
             }
-            if (type == typeof(double) && Enum.TryParse<NamedSize>(text, out var named))
+            if (type == typeof(double) && char.IsLetter(text[0]) && Enum.TryParse<NamedSize>(text, out var named))
                 return NamedSizes[named];
             if (type.IsEnum)
                 return Enum.Parse(type, text, true);

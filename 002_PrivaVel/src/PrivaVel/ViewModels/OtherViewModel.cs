@@ -194,6 +194,7 @@ namespace PrivaVel.ViewModels
                     AlertLists.Add(item);
                 }
                 Alert = AlertLists.Where(w=>w.Isread=="N").Count();
+                IsAlert = Alert > 0;
             }
             catch (Exception ex)
             {

@@ -150,7 +150,7 @@ namespace PrivaVel.Views
                     }
                 }
             };
-            refreshView.SetBinding(RefreshView.CommandProperty, "LoadDashboard");
+            refreshView.SetBinding(RefreshView.CommandProperty, "LoadDashCommand");
             refreshView.SetBinding(RefreshView.IsRefreshingProperty, "IsBusy");
             Grid.SetRow(refreshView, 3);
             grid.Children.Add(refreshView);

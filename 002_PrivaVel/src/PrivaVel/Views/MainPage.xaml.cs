@@ -35,6 +35,7 @@ namespace PrivaVel.Views
             if (this.viewModel.UserType == "HOSPITAL")
             {
                 this.b2.IsVisible = false;
+                this.b2h.IsVisible = true;
 
             }
             

@@ -55,6 +55,8 @@ namespace PrivaVel.Models
             set => SetProperty(ref inHospital,value);
         }
 
+        public bool IsMedical => Leavetype == "Medical" && Proofdoc?.Length > 0;
+
         public string Appcolor => Isapprove == "Y" ? "green" : Isapprove == "R" ? "red" : "black";
     }
 }

@@ -1,4 +1,8 @@
+using PrivaVel.Models;
 using PrivaVel.ViewModels;
+using System;
+using System.IO;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -11,6 +15,14 @@ namespace PrivaVel.Views
         {
 
             InitializeComponent();
+            viewModel.OpenAttach = new Command((e) => { ExecuteOpenAttach(e); });
+        }
+        private async void ExecuteOpenAttach(object e)
+        {
+            Empleave _data = e as Empleave;
+            string file = Path.Combine(FileSystem.CacheDirectory, "proof" + _data.Id + ".jpg");
+            File.WriteAllBytes(file, _data.Proofdoc);
+            await Launcher.OpenAsync(new Uri(file));
         }
         private void ToolbarItem_Clicked(object sender, System.EventArgs e)
         {
