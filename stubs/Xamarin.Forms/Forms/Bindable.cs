@@ -280,13 +280,12 @@ namespace Xamarin.Forms
                 lastStep = steps[i];
                 if (!TryStep(current, steps[i], out current))
                 {
-                    var key = current?.GetType().Name + "/" + binding.Path + "/" + targetName;
                     if (reported.Add(lastOwner.GetType().FullName + binding.Path + targetName))
                         Console.Error.WriteLine($"Binding: '{steps[i]}' property not found on '{lastOwner.GetType().FullName}', target property: '{targetName}'");
                     return;
                 }
             }
-            if (Mode == BindingMode.OneWayToSource)
+            if (Mode == BindingMode.OneWayToSource || (current == null && targetType.IsValueType && Nullable.GetUnderlyingType(targetType) == null))
                 return;
             var value = current;
             if (binding.StringFormat != null && (targetType == typeof(string) || targetType == typeof(object)))
