@@ -102,5 +102,69 @@ namespace PrivaVel.Tests
                 Assert.Contains("ANATOMY | 0 | Present | 1 | Leave | 1 | Absent", s.Screen);
             }
         }
+        [Fact]
+        public void OpeningAlertsMarksThemReadAndClearsTheBadge()
+        {
+            using (var s = new Session())
+            {
+                s.SignIn("teacher1");
+                var screen = s.Do("tap Alerts");
+                Assert.Contains("Staff meeting", screen);
+                screen = s.Do("back");
+                Assert.Contains("] Alerts & Messages", screen);
+                Assert.All(s.Medical.Alerts.Where(a => a.Empcode == 101), a => Assert.Equal("Y", a.Isread));
+            }
+        }
+
+        [Fact]
+        public void TappingADownloadOpensIt()
+        {
+            using (var s = new Session())
+            {
+                s.SignIn("teacher1");
+                var screen = s.Do("tap Downloads", "select Leave rules");
+                Assert.Contains("opened: " + s.Medical.Downloads.Single(d => d.Title == "Leave rules").Url, screen);
+            }
+        }
+
+        [Fact]
+        public void ChangingThePasswordStoresItAndResetsPreferences()
+        {
+            using (var s = new Session())
+            {
+                s.SignIn("teacher1");
+                var screen = s.Do("menu Change Password", "type Current Password Pass@123", "type New Password Secure@45", "type Confirm Password Secure@45", "tap tick");
+                Assert.Contains("Password changed successfully", screen);
+                screen = s.Do("answer ok");
+                Assert.StartsWith("== Dashboard ==", screen);
+                Assert.Equal("Secure@45", s.Medical.Users.Single(u => u.LoginId == "teacher1").Password);
+                Assert.Equal(1, Preferences.Get("loginid", -1));
+                Assert.Equal(-1, Preferences.Get("empcode", -1));
+            }
+        }
+
+        [Fact]
+        public void AboutOpensMapMailDialerAndBrowser()
+        {
+            using (var s = new Session())
+            {
+                s.SignIn("teacher1");
+                s.Do("tab About");
+                Assert.Contains("opened: https://www.google.com/maps", s.Do("tap Sample Road"));
+                Assert.Contains("opened: mailto:office@school.example", s.Do("tap office@school.example"));
+                Assert.Contains("opened: tel:+00-0000000001", s.Do("tap +00-0000000001"));
+                Assert.Contains("opened: http://school.example/", s.Do("tap http://www.school.example/"));
+            }
+        }
+
+        [Fact]
+        public void LoggingOutFromTheFlyoutShowsTheCampusList()
+        {
+            using (var s = new Session())
+            {
+                s.SignIn("teacher1");
+                Assert.Contains("Select Your Campus to Login:", s.Do("menu Logout"));
+            }
+        }
     }
 }
