@@ -161,6 +161,12 @@ namespace Device
 
         void Back()
         {
+            if (Dispatcher.Dialogs.Count > 0)
+            {
+                var dialog = Dispatcher.Dialogs.Last();
+                Dispatcher.Answer(dialog, dialog.Buttons.Last());
+                return;
+            }
             if (Popup.Shown.Count > 0)
             {
                 Popup.Shown.Last().Dismiss(null);

@@ -46,6 +46,7 @@ namespace PrivaVel.Tests
                 Assert.Contains("DR. ANITA RAO\nTEACHER", screen);
                 Assert.Contains("Lecture alert", screen);
                 Assert.Contains("] 1 | Alerts & Messages", screen);
+                Assert.Contains("] 3 | Leave Approvals", screen);
                 Assert.Contains("] Topics", screen);
                 Assert.Contains("] Downloads", screen);
                 screen = s.Do("tap logout");

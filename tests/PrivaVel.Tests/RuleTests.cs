@@ -57,6 +57,7 @@ namespace PrivaVel.Tests
                 s.Do("tap logout");
                 screen = s.SignIn("hospital1");
                 Assert.DoesNotContain("Topics", screen);
+                Assert.Contains("] 1 | Leave Approvals", screen);
                 Assert.StartsWith("== Staff Leaves ==", s.Do("tap Leave Approvals"));
             }
         }

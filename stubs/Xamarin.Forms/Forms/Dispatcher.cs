@@ -100,7 +100,7 @@ namespace Xamarin.Forms
                     quiet = 0;
                     continue;
                 }
-                if (++quiet >= 3)
+                if (++quiet >= 5)
                     return;
             }
         }

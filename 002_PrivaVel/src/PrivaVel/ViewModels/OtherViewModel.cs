@@ -76,8 +76,11 @@ namespace PrivaVel.ViewModels
             var leave = await dataStore.GetHospitalLeaves();
             LeaveAlerts2 = new ObservableCollection<Empleave>(leave);
             OnPropertyChanged("LeaveAlerts2");
-            IsLeave = LeaveAlerts2.Count > 0;
-            Leave = LeaveAlerts2.Count;
+            if (UserType == "HOSPITAL")
+            {
+                Leave = LeaveAlerts2.Count;
+                IsLeave = LeaveAlerts2.Count > 0;
+            }
             IsBusy = false;
         }
 
