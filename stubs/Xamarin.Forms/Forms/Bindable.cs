@@ -378,7 +378,6 @@ namespace Xamarin.Forms
     public class Command : ICommand
     {
         readonly Action<object> execute;
-        readonly Func<object, bool> canExecute;
 
         public Command(Action execute)
         {
@@ -390,27 +389,16 @@ namespace Xamarin.Forms
             this.execute = execute;
         }
 
-        public Command(Action<object> execute, Func<object, bool> canExecute)
-        {
-            this.execute = execute;
-            this.canExecute = canExecute;
-        }
-
         public event EventHandler CanExecuteChanged;
 
         public bool CanExecute(object parameter)
         {
-            return canExecute == null || canExecute(parameter);
+            return true;
         }
 
         public void Execute(object parameter)
         {
             execute(parameter);
-        }
-
-        public void ChangeCanExecute()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Xamarin.Forms
     }
 
     // A collection whose items become children of its owner as they are added.
-    public class ChildCollection<T> : ObservableCollection<T>
+    class ChildCollection<T> : ObservableCollection<T>
     {
         readonly Action<T> added;
 
@@ -203,7 +203,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Layout));
 
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public bool IsClippedToBounds { get; set; }
     }
 
     [ContentProperty("Children")]
@@ -238,10 +237,6 @@ namespace Xamarin.Forms
         public ColumnDefinitionCollection ColumnDefinitions { get; set; } = new ColumnDefinitionCollection();
 
         public static void SetRow(BindableObject bindable, int value) => bindable.SetValue(RowProperty, value);
-
-        public static int GetRow(BindableObject bindable) => (int)bindable.GetValue(RowProperty);
-
-        public static int GetColumn(BindableObject bindable) => (int)bindable.GetValue(ColumnProperty);
     }
 
     public class FlexLayout : Layout<View>
@@ -271,9 +266,10 @@ namespace Xamarin.Forms
         internal override IEnumerable<Element> LogicalChildren => new Element[] { Content }.Where(c => c != null).Concat(base.LogicalChildren);
     }
 
+
+
     public class ScrollView : ContentView
     {
-        public ScrollOrientation Orientation { get; set; }
     }
 
     public class Frame : ContentView

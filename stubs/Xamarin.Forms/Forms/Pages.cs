@@ -222,7 +222,6 @@ namespace Xamarin.Forms
 
         public List<Page> Stack { get; } = new List<Page>();
         public Color BarBackgroundColor { get => (Color)GetValue(BarBackgroundColorProperty); set => SetValue(BarBackgroundColorProperty, value); }
-        public Page CurrentPage => Stack.LastOrDefault();
 
         internal override IEnumerable<Element> LogicalChildren => Stack;
     }

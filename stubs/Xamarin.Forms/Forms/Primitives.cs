@@ -255,13 +255,6 @@ namespace Xamarin.Forms
         Horizontal
     }
 
-    public enum ScrollOrientation
-    {
-        Vertical,
-        Horizontal,
-        Both
-    }
-
     public enum FlexDirection
     {
         Row,
@@ -356,17 +349,7 @@ namespace Xamarin.Forms
         public ItemsLayoutOrientation Orientation { get; set; }
     }
 
-    public enum TargetIdiom
-    {
-        Unsupported,
-        Phone,
-        Tablet,
-        Desktop,
-        TV,
-        Watch
-    }
-
-    public interface IValueProvider
+    interface IValueProvider
     {
         object ProvideValue();
     }
@@ -375,7 +358,6 @@ namespace Xamarin.Forms
     {
         public T Phone { get; set; }
         public T Tablet { get; set; }
-        public T Desktop { get; set; }
 
         public static implicit operator T(OnIdiom<T> onIdiom) => onIdiom.Phone;
 

@@ -27,15 +27,6 @@ namespace Xamarin.Forms
     [ContentProperty("Setters")]
     public sealed class Style
     {
-        public Style()
-        {
-        }
-
-        public Style(Type targetType)
-        {
-            TargetType = targetType;
-        }
-
         public Type TargetType { get; set; }
         public Style BasedOn { get; set; }
         public string Class { get; set; }
@@ -147,11 +138,6 @@ namespace Xamarin.Forms
         public DataTemplate(Type type)
         {
             LoadTemplate = () => Activator.CreateInstance(type);
-        }
-
-        public DataTemplate(Func<object> loadTemplate)
-        {
-            LoadTemplate = loadTemplate;
         }
     }
 
