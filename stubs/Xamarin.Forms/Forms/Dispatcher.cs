@@ -21,6 +21,7 @@ namespace Xamarin.Forms
         static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         static Thread mainThread;
         static int running, http;
+        static long lastHttp;
         public static readonly List<Dialog> Dialogs = new List<Dialog>();
         public static string Toast;
 
@@ -45,7 +46,10 @@ namespace Xamarin.Forms
                 if (e.Key == "System.Net.Http.HttpRequestOut.Start")
                     Interlocked.Increment(ref http);
                 if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                {
+                    Interlocked.Exchange(ref lastHttp, Environment.TickCount64);
                     Interlocked.Decrement(ref http);
+                }
             }
 
             public void OnCompleted()
@@ -95,12 +99,13 @@ namespace Xamarin.Forms
                     continue;
                 }
                 var waiting = Dialogs.Count + PopupCount;
-                if (http > 0 || running > waiting)
+                // an answer's body is still read, and its continuation posted, after the request stops
+                if (http > 0 || running > waiting || Environment.TickCount64 - Interlocked.Read(ref lastHttp) < 150)
                 {
                     quiet = 0;
                     continue;
                 }
-                if (++quiet >= 5)
+                if (++quiet >= 3)
                     return;
             }
         }
