@@ -211,5 +211,12 @@ private void LoadBalanceLeave()
         public Command OpenAction { get; set; }
         public Command OpenAttach { get; set; }
 
+        public async void OpenProof(Empleave leave)
+        {
+            string file = System.IO.Path.Combine(Xamarin.Essentials.FileSystem.CacheDirectory, "proof" + leave.Id + ".jpg");
+            System.IO.File.WriteAllBytes(file, leave.Proofdoc);
+            await Xamarin.Essentials.Launcher.OpenAsync(new Uri(file));
+        }
+
     }
 }

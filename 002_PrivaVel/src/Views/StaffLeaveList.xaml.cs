@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -17,14 +15,7 @@ namespace PrivaVel.Views
         {
             InitializeComponent();
             viewModel.OpenAction = new Command((e) => { ExecuteOpenAction(e); });
-            viewModel.OpenAttach = new Command((e) => { ExecuteOpenAttach(e); });
-        }
-        private async void ExecuteOpenAttach(object e)
-        {
-            Empleave _data = e as Empleave;
-            string file = Path.Combine(FileSystem.CacheDirectory, "proof" + _data.Id + ".jpg");
-            File.WriteAllBytes(file, _data.Proofdoc);
-            await Launcher.OpenAsync(new Uri(file));
+            viewModel.OpenAttach = new Command((e) => { viewModel.OpenProof(e as Empleave); });
         }
         private async void ExecuteOpenAction(object e)
         {

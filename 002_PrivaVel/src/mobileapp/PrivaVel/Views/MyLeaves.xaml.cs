@@ -1,8 +1,5 @@
 using PrivaVel.Models;
 using PrivaVel.ViewModels;
-using System;
-using System.IO;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -15,14 +12,7 @@ namespace PrivaVel.Views
         {
 
             InitializeComponent();
-            viewModel.OpenAttach = new Command((e) => { ExecuteOpenAttach(e); });
-        }
-        private async void ExecuteOpenAttach(object e)
-        {
-            Empleave _data = e as Empleave;
-            string file = Path.Combine(FileSystem.CacheDirectory, "proof" + _data.Id + ".jpg");
-            File.WriteAllBytes(file, _data.Proofdoc);
-            await Launcher.OpenAsync(new Uri(file));
+            viewModel.OpenAttach = new Command((e) => { viewModel.OpenProof(e as Empleave); });
         }
         private void ToolbarItem_Clicked(object sender, System.EventArgs e)
         {
