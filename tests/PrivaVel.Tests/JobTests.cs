@@ -133,12 +133,13 @@ namespace PrivaVel.Tests
         {
             using (var s = new Session())
             {
-                s.SignIn("teacher1");
+                s.SignIn("teacher1", "NURSING");
                 var screen = s.Do("menu Change Password", "type Current Password Pass@123", "type New Password Secure@45", "type Confirm Password Secure@45", "tap tick");
                 Assert.Contains("Password changed successfully", screen);
                 screen = s.Do("answer ok");
                 Assert.StartsWith("== Dashboard ==", screen);
-                Assert.Equal("Secure@45", s.Medical.Users.Single(u => u.LoginId == "teacher1").Password);
+                Assert.Equal("Secure@45", s.Store.Colleges["nursing"].Users.Single(u => u.LoginId == "teacher1").Password);
+                Assert.Equal("Pass@123", s.Medical.Users.Single(u => u.LoginId == "teacher1").Password);
                 Assert.Equal(1, Preferences.Get("loginid", -1));
                 Assert.Equal(-1, Preferences.Get("empcode", -1));
             }

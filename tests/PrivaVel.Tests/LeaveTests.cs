@@ -81,7 +81,8 @@ namespace PrivaVel.Tests
                 Assert.Equal((101, 102, "Casual", "Y"), (leave.Empno, leave.Altteacher.Value, leave.Leavetype, leave.Inhospital1));
                 Assert.Equal(DateTime.Today.AddDays(30), DateTime.Parse(leave.Fdate));
                 Assert.Equal(DateTime.Today.AddDays(31), DateTime.Parse(leave.Tdate));
-                screen = s.Do("tap Go to dashboard");
+                Assert.StartsWith("== Dashboard ==", s.Do("tap Go to dashboard"));
+                screen = s.Do("tap Apply Leave");
                 Assert.Contains("Casual | From: " + DateTime.Today.AddDays(30).ToString("dd-MM-yyyy"), screen);
             }
         }
@@ -95,7 +96,7 @@ namespace PrivaVel.Tests
                 s.Do("tap Apply Leave", "tap Apply", "pick Select Leave Medical", "tap camera");
                 Assert.Contains("alert: No Camera", s.Do("answer Choose from camera"));
                 s.Do("answer OK", "tap camera", "answer Choose from gallery", "date 4 " + Day(30), "type editor FRACTURE");
-                s.Do("tap Select Alternate Teacher", "select DR. VIKRAM MEHTA", "tap tick", "tap Go to dashboard");
+                s.Do("tap Select Alternate Teacher", "select DR. VIKRAM MEHTA", "tap tick", "tap Go to dashboard", "tap Apply Leave");
                 Assert.True(s.Medical.Leaves.Single(l => l.Remarks == "FRACTURE").Proofdoc.Length > 0);
                 Assert.Contains("opened: file://", s.Do("tap icon_feed"));
             }

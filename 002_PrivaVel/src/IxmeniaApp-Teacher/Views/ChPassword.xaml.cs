@@ -20,6 +20,7 @@ namespace PrivaVel.Views
             IsBusy = false;
 
             db = new MockDataStore();
+            db.SetService(MyUtils.College);
         }
         public ChPassword(bool isforce)
         {
@@ -29,6 +30,7 @@ namespace PrivaVel.Views
             IsBusy = false;
 
             db = new MockDataStore();
+            db.SetService(MyUtils.College);
 
             opass.IsVisible = false;
         }

@@ -16,7 +16,7 @@ namespace PrivaVel.Views
 
         private void Button_Clicked(object sender, EventArgs e)
         {
-            Shell.Current.GoToAsync("../../");
+            Shell.Current.GoToAsync("../../..");
         }
     }
 }
