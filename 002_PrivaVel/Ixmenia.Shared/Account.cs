@@ -15,6 +15,7 @@ namespace Ixmenia.Shared
     public class ChangePassword
     {
         public string Id { get; set; }
+        public string OldPassword { get; set; }
         public string NewPassword { get; set; }
     }
 

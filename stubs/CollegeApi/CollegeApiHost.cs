@@ -77,7 +77,7 @@ namespace CollegeApi
                 c.Alerts.Where(a => a.Empcode == id).ToList().ForEach(a => a.Isread = "Y");
                 return "OK";
             });
-            t.MapPost("/ChangePassword", (ChangePassword p) => Change(c.Users.Find(u => u.Id.ToString() == p.Id), u => u.Password = p.NewPassword));
+            t.MapPost("/ChangePassword", (ChangePassword p) => Change(c.Users.Find(u => u.Id.ToString() == p.Id && (p.OldPassword == null || u.Password == p.OldPassword)), u => u.Password = p.NewPassword));
 
             t.MapPost("/PostLeave", (Empleave e) => PostLeave(store, c, e));
             foreach (var path in new[] { "/GetMyLeaves", "/GetLeaves" })

@@ -83,6 +83,8 @@ namespace PrivaVel.Tests
                 screen = s.Do("tap 2");
                 Assert.Contains("\n" + today.ToString("MMMM") + "\n", screen);
                 Assert.EndsWith("\n  BIOCHEMISTRY | 1 | 0 | 0", screen);
+                s.ServerDown();
+                Assert.Contains("\n" + last.ToString("MMMM") + "\n", s.Do("tap 1"));
             }
         }
 
@@ -105,6 +107,8 @@ namespace PrivaVel.Tests
                 screen = s.Do("type Search Student Name pri");
                 Assert.Contains("PRIYA SINGH", screen);
                 Assert.DoesNotContain("RAHUL VERMA", screen);
+                s.ServerDown();
+                Assert.Matches(": days with events .*\\b" + day.Day + "\\(", s.Do("back"));
             }
         }
 
@@ -126,11 +130,16 @@ namespace PrivaVel.Tests
                 screen = s.Do("select UPPER LIMB");
                 Assert.Contains("BONES OF THE UPPER LIMB", screen);
                 Assert.Contains("BRACHIAL PLEXUS", screen);
-                screen = s.Do("back", "tap Save");
+                s.Do("back", "network off");
+                Assert.Contains("-- alert: Error: Plan not saved.", s.Do("tap Save"));
+                Assert.Empty(s.Medical.Plans);
+                screen = s.Do("answer Ok", "network on", "tap Save");
                 Assert.StartsWith("== Plan Confirmation ==", screen);
                 var plan = s.Medical.Plans.Single();
                 Assert.Equal((1, 1, 1, 1, day), (plan.Courseid.Value, plan.Subjectid.Value, plan.Topicid.Value, plan.Userid, plan.Ldate));
                 Assert.Contains(day.ToString("dd-MM-yy") + " | MBBS | ANATOMY | UPPER LIMB", s.Do("tap Go to topics"));
+                s.ServerDown();
+                Assert.Contains("UPPER LIMB", s.Do("tap 2", "answer Yes"));
             }
         }
 

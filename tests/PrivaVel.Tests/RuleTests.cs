@@ -32,6 +32,17 @@ namespace PrivaVel.Tests
         }
 
         [Fact]
+        public void AStartWithTheServerDownStillOpensTheDashboard()
+        {
+            using (var s = new Session())
+            {
+                s.SignIn("teacher1");
+                s.ServerDown();
+                Assert.StartsWith("== Dashboard ==\nflyout: WELCOME | DR. ANITA RAO", s.Do("restart"));
+            }
+        }
+
+        [Fact]
         public void ADifferentServerVersionPromptsAnUpdateOnce()
         {
             using (var s = new Session(arrange: store => store.Version = "13"))
@@ -74,6 +85,12 @@ namespace PrivaVel.Tests
                 Assert.Contains("must be same", s.Do("tap tick"));
                 s.Do("answer ok", "type New Password weak", "type Confirm Password weak");
                 Assert.Contains("at least 6 characters", s.Do("tap tick"));
+                s.Do("answer ok", "type Current Password Wrong@12", "type New Password Secure@45", "type Confirm Password Secure@45");
+                Assert.Contains("Old password does not match", s.Do("tap tick"));
+                s.ServerDown();
+                var screen = s.Do("answer ok", "tap tick");
+                Assert.Contains("-- alert: Error: Connection refused", screen);
+                Assert.DoesNotContain("(busy)", screen);
                 Assert.Equal("Pass@123", s.Medical.Users.Single(u => u.LoginId == "teacher1").Password);
             }
         }

@@ -37,15 +37,32 @@ namespace PrivaVel.Tests
         public College Medical => Store.Colleges["medical"];
         public string Screen { get; private set; }
 
-        // Each command must find its target on the screen.
+        // Each command must find its target on the screen, and the app must not crash on it.
         public string Do(params string[] commands)
         {
             foreach (var command in commands)
             {
-                Screen = Phone.Do(command);
+                var log = new StringWriter();
+                var error = Console.Error;
+                Console.SetError(log);
+                try
+                {
+                    Screen = Phone.Do(command);
+                }
+                finally
+                {
+                    Console.SetError(error);
+                }
                 Assert.False(Screen.StartsWith("! "), command + " failed:\n" + Screen);
+                Assert.DoesNotContain("Unhandled exception", log.ToString());
             }
             return Screen;
+        }
+
+        // The college's server goes down; the phone keeps its network.
+        public void ServerDown()
+        {
+            Task.Run(() => api.StopAsync()).Wait();
         }
 
         public string SignIn(string user, string campus = "MEDICAL")

@@ -68,23 +68,26 @@ namespace PrivaVel.Views
                 var passwordChange = new Ixmenia.Shared.ChangePassword()
                 {
                     Id = MyUtils.LoginId.ToString(),
+                    OldPassword = oldpass.Text,
                     NewPassword = newpass.Text
                 };
                 
-                var r = Task.Run(async () => await db.ChangePassword(passwordChange)).Result;
+                var r = await db.ChangePassword(passwordChange);
                 await Task.Delay(200);
                 IsBusy = false;
-                if (r != "OK" && opass.IsVisible)
+                if (r != "OK")
                 {
-                    await DisplayAlert("Info", "Old password does not match. Please check and enter again.", "ok");
+                    await DisplayAlert("Info", opass.IsVisible ? "Old password does not match. Please check and enter again." : "Password could not be changed. Please try again.", "ok");
                     return;
                 }
                 await DisplayAlert("Info", "Password changed successfully. Login with new password.", "ok");
                 MyUtils.Reset();
                 await Navigation.PopToRootAsync();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                IsBusy = false;
+                await DisplayAlert("Error", ex.Message, "ok");
             }
 
         }

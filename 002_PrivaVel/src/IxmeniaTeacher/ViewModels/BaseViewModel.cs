@@ -63,5 +63,12 @@ namespace PrivaVel.ViewModels
 
             changed.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        // the generated [ObservableProperty] setters notify here: hand them on to the event the bindings hear
+        protected override void OnPropertyChanged(PropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            PropertyChanged?.Invoke(this, e);
+        }
     }
 }

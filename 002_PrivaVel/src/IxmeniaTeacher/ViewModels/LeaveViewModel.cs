@@ -60,23 +60,17 @@ namespace PrivaVel.ViewModels
         }
 
         [RelayCommand]
-        private void VerifyLeave()
+        private async Task VerifyLeave()
         {
             IsBusy = true;
-            _ = Task.Run(async () =>
-            {
-                return await dataStore.VerifyLeave();
-            }).Result;
+            await dataStore.VerifyLeave();
             IsBusy = false;
         }
 
-        public void VerifyHostalLeave(string lid,string action)
+        public async Task VerifyHostalLeave(string lid,string action)
         {
             IsBusy = true;
-            _ = Task.Run(async () =>
-            {
-                return await dataStore.VerifyHostalLeave(lid,action);
-            }).Result;
+            await dataStore.VerifyHostalLeave(lid,action);
             IsBusy = false;
         }
         
@@ -96,10 +90,17 @@ namespace PrivaVel.ViewModels
         private async void GetLeaves()
         {
             IsBusy = true;
-            var ses = await dataStore.GetStuLeave();
-            Stuleave.Clear();
-            foreach (var s in ses)
-                Stuleave.Add(s);                
+            try
+            {
+                var ses = await dataStore.GetStuLeave();
+                Stuleave.Clear();
+                foreach (var s in ses)
+                    Stuleave.Add(s);                
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
             IsBusy = false;
             OnPropertyChanged("Stuleave");
             ShowVerify = false;
@@ -114,13 +115,23 @@ namespace PrivaVel.ViewModels
         private async void GetLeavesList()
         {
             IsBusy = true;
-            var ses = await dataStore.GetStuLeaveList();
-            Stuleave.Clear();
-            
-            foreach (var s in ses)
-                Stuleave.Add(s);
-            OnPropertyChanged("Stuleave");
-            IsBusy = false;
+            try
+            {
+                var ses = await dataStore.GetStuLeaveList();
+                Stuleave.Clear();
+                
+                foreach (var s in ses)
+                    Stuleave.Add(s);
+                OnPropertyChanged("Stuleave");
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }       
 
     }

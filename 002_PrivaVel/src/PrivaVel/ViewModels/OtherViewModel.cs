@@ -39,7 +39,14 @@ namespace PrivaVel.ViewModels
         public OtherViewModel()
         {
 
-            MyUtils.AppVersion = Task.Run(async () => await dataStore.GetAppVersion()).Result;
+            try
+            {
+                MyUtils.AppVersion = Task.Run(async () => await dataStore.GetAppVersion()).Result;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
 
             AlertLists = new ObservableCollection<AlertList>();
             LeaveAlerts = new ObservableCollection<Empleave>();

@@ -65,7 +65,7 @@ namespace PrivaVel.Views
                 ids = ids + ":" + s.Id;
 
             }
-            viewModel.VerifyHostalLeave(ids, "A");
+            await viewModel.VerifyHostalLeave(ids, "A");
             MessageOptions msg = new MessageOptions
             {
                 Foreground = Color.Black,
@@ -114,7 +114,7 @@ namespace PrivaVel.Views
                 ids = ids + ":" + s.Id;
 
             }
-            viewModel.VerifyHostalLeave(ids, "R");
+            await viewModel.VerifyHostalLeave(ids, "R");
             MessageOptions msg = new MessageOptions
             {
                 Foreground = Color.Black,

@@ -33,12 +33,12 @@ namespace PrivaVel.Views
             BindingContext = viewModel;
             _atntype = 1;
         }
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
             if (viewModel.SessionList.Count ==0)
             {
-                viewModel.LoadSessionsCommand.Execute(null);
+                await viewModel.LoadSessionsCommand.ExecuteAsync(null);
 
             }
 

@@ -206,6 +206,7 @@ namespace PrivaVel.Views
             }
             catch(Exception ex)
             {
+                viewModel.IsBusy = false;
                 await DisplayAlert("Error", ex.Message, "Ok");
             }
 

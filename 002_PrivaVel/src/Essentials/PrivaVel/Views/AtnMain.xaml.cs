@@ -54,6 +54,8 @@ namespace PrivaVel.Views
 
         private void dlist_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (e.CurrentSelection.Count == 0)
+                return;
             Ixmenia.Shared.AtnChart curr = e.CurrentSelection.ElementAt(0) as Ixmenia.Shared.AtnChart;
             Navigation.PushAsync(new AtnList(DateTime.Now, curr.Sname));
         }

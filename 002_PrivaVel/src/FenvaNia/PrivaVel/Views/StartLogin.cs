@@ -27,7 +27,7 @@ namespace PrivaVel.Views
         private async void dlist_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
 
-            if (e.CurrentSelection != null)
+            if (e.CurrentSelection.Count > 0)
             {
                 Macompanies m;
                 m = (e.CurrentSelection[0] as Macompanies);

@@ -46,62 +46,79 @@ namespace PrivaVel.ViewModels
         private async void LoadDates()
         {
             IsBusy = true;
-
-            var subList = await dataStore.GetAtnDates();
-            var dates = subList.Select(s => s.Adate).Distinct();
-
-            Atn.Clear();
-            foreach (var item in dates)
+            try
             {
-                var aglist = new List<AtnModel>();
-                var filterdSub = subList.Where(w => w.Adate == item);
-                foreach (var sub in filterdSub)
-                {
-                    var ag = new AtnModel()
-                    {
-                        Title = sub.Subname,
-                    };
-                    aglist.Add(ag);
-                }
-                Atn.Add(item.Value, aglist);
-            }
-            OnPropertyChanged("Atn");
+                var subList = await dataStore.GetAtnDates();
+                var dates = subList.Select(s => s.Adate).Distinct();
 
-            IsBusy = false;
+                Atn.Clear();
+                foreach (var item in dates)
+                {
+                    var aglist = new List<AtnModel>();
+                    var filterdSub = subList.Where(w => w.Adate == item);
+                    foreach (var sub in filterdSub)
+                    {
+                        var ag = new AtnModel()
+                        {
+                            Title = sub.Subname,
+                        };
+                        aglist.Add(ag);
+                    }
+                    Atn.Add(item.Value, aglist);
+                }
+                OnPropertyChanged("Atn");
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         [RelayCommand]
         private async void LoadAtnBystu(object e)
         {
             IsBusy = true;
-
-            var stuSubList = await dataStore.GetAtnbyStu(e.ToString());
-
-            Atn.Clear();
-            foreach (var item in stuSubList)
+            try
             {
-                List<AtnModel> aglist = new List<AtnModel>();
-                foreach (var sub in item.Subjects)
+                var stuSubList = await dataStore.GetAtnbyStu(e.ToString());
+
+                Atn.Clear();
+                foreach (var item in stuSubList)
                 {
-                    AtnModel ag = new AtnModel()
+                    List<AtnModel> aglist = new List<AtnModel>();
+                    foreach (var sub in item.Subjects)
                     {
-                        Title = sub.Sname + "-" + sub.Attendance,
-                    };
-                    aglist.Add(ag);
+                        AtnModel ag = new AtnModel()
+                        {
+                            Title = sub.Sname + "-" + sub.Attendance,
+                        };
+                        aglist.Add(ag);
+                    }
+
+                    if (item.Subjects.Where(w => w.Attendance == "P").Count() > 0)
+                    {
+                        Atn.Add(item.Adate.Value, new Models.DayEventCollection<AtnModel>(aglist) { EventIndicatorColor = Color.Green, EventIndicatorSelectedColor = Color.Green});
+                    }
+                    else
+                    {
+                        Atn.Add(item.Adate.Value, new Models.DayEventCollection<AtnModel>(aglist) { EventIndicatorColor = Color.Red, EventIndicatorSelectedColor = Color.Red });
+                    }
                 }
 
-                if (item.Subjects.Where(w => w.Attendance == "P").Count() > 0)
-                {
-                    Atn.Add(item.Adate.Value, new Models.DayEventCollection<AtnModel>(aglist) { EventIndicatorColor = Color.Green, EventIndicatorSelectedColor = Color.Green});
-                }
-                else
-                {
-                    Atn.Add(item.Adate.Value, new Models.DayEventCollection<AtnModel>(aglist) { EventIndicatorColor = Color.Red, EventIndicatorSelectedColor = Color.Red });
-                }
+                OnPropertyChanged("Atn");
             }
-
-            OnPropertyChanged("Atn");
-            IsBusy = false;
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         [RelayCommand]
@@ -132,14 +149,24 @@ namespace PrivaVel.ViewModels
         private async Task LoadChart()
         {
             IsBusy = true;
-            var atnSmry = await this.dataStore.GenAtnSummarybyStudent(StuRegno, Atype, Mdate);
-            Chart.Clear();
-            foreach (var item in atnSmry.OrderBy(o => o.Sname))
+            try
             {
-                Chart.Add(item);
+                var atnSmry = await this.dataStore.GenAtnSummarybyStudent(StuRegno, Atype, Mdate);
+                Chart.Clear();
+                foreach (var item in atnSmry.OrderBy(o => o.Sname))
+                {
+                    Chart.Add(item);
+                }
+                OnPropertyChanged("AtnChart");
             }
-            OnPropertyChanged("AtnChart");
-            IsBusy = false;
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 using CommunityToolkit.Mvvm.Input;
 using Ixmenia.Shared;
 using PrivaVel.Services;
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -18,17 +19,23 @@ namespace PrivaVel.ViewModels
         }
 
         [RelayCommand]
-        private void LoadSessions(object e)
+        private async Task LoadSessions(object e)
         {
             IsBusy = true;
+            try
+            {
+                var session = await dataStore.GetSessions(0);
 
-            var session = Task.Run(async () => {
-                return await dataStore.GetSessions(0);
-            }).Result;
-
-            SessionList = new List<SessionList>(session);
-
-            IsBusy = false;
+                SessionList = new List<SessionList>(session);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
     }
 }

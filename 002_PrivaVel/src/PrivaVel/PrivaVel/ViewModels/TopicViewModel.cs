@@ -39,71 +39,117 @@ namespace PrivaVel.ViewModels
         public Command Delete { get; set; }
 
         [RelayCommand]
-        private void DeletePlan(int id)
+        private async Task DeletePlan(int id)
         {
             IsBusy = true;
-            var flag = Task.Run(async () => {
-                return await dataStore.DeletePlan(id);
-            }).Result;
-            IsBusy = false;
+            try
+            {
+                var flag = await dataStore.DeletePlan(id);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         [RelayCommand]
         private async void SelectTopics()
         {
             IsBusy = true;
-            var topics = await dataStore.GeTopics(Course.Id, Subject.Id);
-            Topics.Clear();
-            foreach (var item in topics)
+            try
             {
-                Topics.Add(item);
+                var topics = await dataStore.GeTopics(Course.Id, Subject.Id);
+                Topics.Clear();
+                foreach (var item in topics)
+                {
+                    Topics.Add(item);
+                }
+                AllTopics = new ObservableCollection<Selecttopics>(Topics);
+                OnPropertyChanged("Topics");
             }
-            AllTopics = new ObservableCollection<Selecttopics>(Topics);
-            OnPropertyChanged("Topics");
-            IsBusy = false;
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         [RelayCommand]
         private async void SelectSubTopics(int id)
         {
             IsBusy = true;
-
-            var subtopics = await dataStore.GeSubTopics(id);
-            Subtopics.Clear();
-            foreach (var item in subtopics)
+            try
             {
-                Subtopics.Add(item);
-            }
+                var subtopics = await dataStore.GeSubTopics(id);
+                Subtopics.Clear();
+                foreach (var item in subtopics)
+                {
+                    Subtopics.Add(item);
+                }
 
-            OnPropertyChanged("Subtopics");
-            IsBusy = false;
+                OnPropertyChanged("Subtopics");
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         [RelayCommand]
         private async void LoadMyTopics()
         {
             IsBusy = true;
-
-            var plans = await dataStore.GeMyPlans();
-            MyTopics.Clear();
-            foreach (var item in plans)
+            try
             {
-                MyTopics.Add(item);
-            }
+                var plans = await dataStore.GeMyPlans();
+                MyTopics.Clear();
+                foreach (var item in plans)
+                {
+                    MyTopics.Add(item);
+                }
 
-            OnPropertyChanged("MyTopics");
-            IsBusy = false;
+                OnPropertyChanged("MyTopics");
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         [RelayCommand]
         private async void PostMyPlans()
         {
             IsBusy = true;
-
-            await dataStore.PostPlan(Plan);
-            await Shell.Current.GoToAsync("ConfirmPlan");
-
-            IsBusy = false;
+            try
+            {
+                if (await dataStore.PostPlan(Plan) == "0")
+                    await Shell.Current.DisplayAlert("Error", "Plan not saved. Please try again.", "Ok");
+                else
+                    await Shell.Current.GoToAsync("ConfirmPlan");
+            }
+            catch (Exception ex)
+            {
+                await Shell.Current.DisplayAlert("Error", ex.Message, "Ok");
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
     }
 }

@@ -56,7 +56,7 @@ namespace PrivaVel.Views
 
         private void dlist_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (e.CurrentSelection != null)
+            if (e.CurrentSelection.Count > 0)
             {
                 Ixmenia.Shared.Selecttopics slist = e.CurrentSelection[0] as Ixmenia.Shared.Selecttopics;
                 tid = slist.Id;

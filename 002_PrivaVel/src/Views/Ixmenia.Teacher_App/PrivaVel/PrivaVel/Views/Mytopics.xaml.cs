@@ -19,7 +19,7 @@ namespace PrivaVel.Views
             if(await DisplayAlert("Delete", "Are you sure?","Yes","No"))
             {
                 var item = e as LectureplansView;
-                viewModel.DeletePlanCommand.Execute(item.Id);
+                await viewModel.DeletePlanCommand.ExecuteAsync(item.Id);
                 viewModel.LoadMyTopicsCommand.Execute(null);
             }
         }
