@@ -1,5 +1,0 @@
-using Ixmenia.Shared;
-
-namespace PrivaVel.Models
-{
-}
