@@ -345,7 +345,7 @@ namespace PrivaVel.Services
             }
             return new List<AlertList>();
         }
-        public async Task<IEnumerable<Selecttopics>> GeTopics(int? cid, int? sid)
+        public async Task<IEnumerable<Selecttopics>> GetTopics(int? cid, int? sid)
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -355,7 +355,7 @@ namespace PrivaVel.Services
             }
             return new List<Selecttopics>();
         }
-        public async Task<IEnumerable<SelectSubtopics>> GeSubTopics(int id)
+        public async Task<IEnumerable<SelectSubtopics>> GetSubTopics(int id)
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -365,7 +365,7 @@ namespace PrivaVel.Services
             }
             return new List<SelectSubtopics>();
         }
-        public async Task<IEnumerable<LectureplansView>> GeMyPlans()
+        public async Task<IEnumerable<LectureplansView>> GetMyPlans()
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {

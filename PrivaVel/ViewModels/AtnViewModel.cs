@@ -137,11 +137,11 @@ namespace PrivaVel.ViewModels
         private void LoadStu(object e)
         {
             IsBusy = true;
-            var ses = Task.Run(async () =>
+            var students = Task.Run(async () =>
             {
                 return await dataStore.GetStudents(e.ToString());
             }).Result;
-            MaStuList = new ObservableCollection<MastudentsList>(ses);
+            MaStuList = new ObservableCollection<MastudentsList>(students);
             IsBusy = false;
         }
          
@@ -151,9 +151,9 @@ namespace PrivaVel.ViewModels
             IsBusy = true;
            
 
-            var ses = await dataStore.GetAtnbyDate(MyUtils.GetDate((DateTime)Adate), Subname);
+            var students = await dataStore.GetAtnbyDate(MyUtils.GetDate(Adate), Subname);
             StuList.Clear();
-            foreach(var s in ses)
+            foreach(var s in students)
                 StuList.Add(s);
 
             IsBusy = false;
@@ -168,7 +168,7 @@ namespace PrivaVel.ViewModels
             IsBusy = true;
             
 
-            var ses = Task.Run(async () =>
+            _ = Task.Run(async () =>
             {
                 return await dataStore.UpdateAtn(AtnViewList);
             }).Result;
@@ -180,11 +180,11 @@ namespace PrivaVel.ViewModels
         {
             IsBusy = true;
             int id = (int)e;
-            var ses = Task.Run(async () =>
+            var atnView = Task.Run(async () =>
             {
                 return await dataStore.GetAtnView(id);
             }).Result;
-            AtnViewList = new ObservableCollection<AtnViewList>(ses);
+            AtnViewList = new ObservableCollection<AtnViewList>(atnView);
             Records = AtnViewList.Count.ToString();
             IsBusy = false;
         }
@@ -200,12 +200,12 @@ namespace PrivaVel.ViewModels
             else{
                 dataStore.SetService("MEDICAL");
             }
-                var ses = Task.Run(async () =>
+                var srno = Task.Run(async () =>
                 {
                     return await dataStore.GenAtn(Attendance);
                 }).Result;
 
-                Srno = Convert.ToInt32(ses);
+                Srno = Convert.ToInt32(srno);
             
             IsBusy = false;
         }
@@ -216,11 +216,11 @@ namespace PrivaVel.ViewModels
             IsBusy = true;
 
             int id = (int)e;
-            var attce = Task.Run(async () =>
+            var subjects = Task.Run(async () =>
             {
                 return await dataStore.GetSubjects(id);
             }).Result;
-            SubjectList = new ObservableCollection<SubjectList>(attce);
+            SubjectList = new ObservableCollection<SubjectList>(subjects);
             IsBusy = false;
         }
 
@@ -229,11 +229,11 @@ namespace PrivaVel.ViewModels
         {
             IsBusy = true;
 
-            var attce = Task.Run(async () =>
+            var courses = Task.Run(async () =>
             {
                 return await dataStore.GetCourses();
             }).Result;
-            CourseList = new ObservableCollection<CourseList>(attce);
+            CourseList = new ObservableCollection<CourseList>(courses);
             IsBusy = false;
         }
     }

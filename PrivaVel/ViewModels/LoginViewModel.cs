@@ -51,12 +51,12 @@ namespace PrivaVel.ViewModels
             IsBusy = true;
             try
             {
-                var attce = Task.Run(async () =>
+                var campus = Task.Run(async () =>
                 {
                     return await dataStore.GetMyCampus();
                 }).Result;
 
-                MyCampus = new ObservableCollection<Macompanies>(attce);
+                MyCampus = new ObservableCollection<Macompanies>(campus);
                 
             }
             catch (Exception)

@@ -52,8 +52,8 @@ namespace PrivaVel.ViewModels
             LeaveAlerts = new ObservableCollection<Empleave>();
 
         }
-        bool _isbool;
-        public bool IsLeave { get => leave > 0; set => SetProperty(ref _isbool, value); }
+        bool isLeave;
+        public bool IsLeave { get => leave > 0; set => SetProperty(ref isLeave, value); }
         bool isAlert;
         public bool IsAlert { get => isAlert; set => SetProperty(ref isAlert, value); }
         bool isAlert2;

@@ -62,7 +62,7 @@ namespace PrivaVel.ViewModels
             IsBusy = true;
             try
             {
-                var topics = await dataStore.GeTopics(Course.Id, Subject.Id);
+                var topics = await dataStore.GetTopics(Course.Id, Subject.Id);
                 Topics.Clear();
                 foreach (var item in topics)
                 {
@@ -87,7 +87,7 @@ namespace PrivaVel.ViewModels
             IsBusy = true;
             try
             {
-                var subtopics = await dataStore.GeSubTopics(id);
+                var subtopics = await dataStore.GetSubTopics(id);
                 Subtopics.Clear();
                 foreach (var item in subtopics)
                 {
@@ -112,7 +112,7 @@ namespace PrivaVel.ViewModels
             IsBusy = true;
             try
             {
-                var plans = await dataStore.GeMyPlans();
+                var plans = await dataStore.GetMyPlans();
                 MyTopics.Clear();
                 foreach (var item in plans)
                 {
