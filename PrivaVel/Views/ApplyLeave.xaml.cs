@@ -230,13 +230,13 @@ namespace PrivaVel.Views
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
-            var tt=await Navigation.ShowPopupAsync(
+            var result=await Navigation.ShowPopupAsync(
     new selectTeacher(viewModel));
-            if(tt!=null)
+            if(result!=null)
             {
                 if(MyUtils.teacher!=null)
                 {
-                    var returnItem = tt as Teachers; 
+                    var returnItem = result as Teachers; 
                     viewModel.Leave.Empcode = MyUtils.teacher?.EmCd;
                     viewModel.LeaveData.Altteacher = MyUtils.teacher?.EmCd;
                     lblteacher.Text = returnItem.EmNm;

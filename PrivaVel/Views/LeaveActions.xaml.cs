@@ -29,24 +29,24 @@ namespace PrivaVel.Views
                 return;
             }
             Button btn = (Button)sender;
-            LeaveViewModel x = new LeaveViewModel();
-            x.id = _stuleave.Id;
-            string v = "N";
+            LeaveViewModel viewModel = new LeaveViewModel();
+            viewModel.id = _stuleave.Id;
+            string approve = "N";
             if (btn.Text == "Approve")
             {
-                v = "Y";
+                approve = "Y";
             }
             if (btn.Text == "Reject")
             {
-                v = "R";
+                approve = "R";
             }
             if (btn.Text == "Forward to Principal")
             {
-                v = "F";
+                approve = "F";
             }
-            x.Approve = v;
-            x.Remarks = txtrem.Text;
-            x.UpdateLeaveCommand.Execute(null);
+            viewModel.Approve = approve;
+            viewModel.Remarks = txtrem.Text;
+            viewModel.UpdateLeaveCommand.Execute(null);
             Dismiss("OK");
         }
     }

@@ -41,8 +41,8 @@ namespace PrivaVel.Views
         private async void ExecuteOpenAction(object e)
         {
             Stuleave p = e as Stuleave;
-            var t= await this.Navigation.ShowPopupAsync(new LeaveActions(p));
-            if(t != null)
+            var result= await this.Navigation.ShowPopupAsync(new LeaveActions(p));
+            if(result != null)
             {
                 viewModel.GetLeavesCommand.Execute(this);
                 dlist.ItemsSource = viewModel.Stuleave;

@@ -10,20 +10,20 @@ namespace PrivaVel.Views
     public partial class SelectSub : ContentPage
     {
 		AtnViewModel viewModel;
-        CourseList course1;
+        CourseList _course;
         int _option;
         public SelectSub(CourseList course,int option =0)
         {
             InitializeComponent();
             viewModel = new AtnViewModel();
-            course1 = course;
+            _course = course;
             Title = course.Cname;
             _option = option;
         }
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-            viewModel.LoadSubjectCommand.Execute(course1.Id);
+            viewModel.LoadSubjectCommand.Execute(_course.Id);
             dlist.ItemsSource = viewModel.SubjectList;
 		}
 
@@ -35,11 +35,11 @@ namespace PrivaVel.Views
                 SubjectList item = e.CurrentSelection[0] as SubjectList;
                 if (_option == 0)
                 {
-                    await Navigation.PushAsync(new GenAtn(course1, item));
+                    await Navigation.PushAsync(new GenAtn(_course, item));
                 }
                 else
                 {
-                    await Navigation.PushAsync(new Addtopic(course1, item));
+                    await Navigation.PushAsync(new Addtopic(_course, item));
                 }
             }
         }

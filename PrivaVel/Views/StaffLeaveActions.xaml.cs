@@ -10,12 +10,12 @@ namespace PrivaVel.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StaffLeaveActions : Popup
     {
-        private Empleave _stuleave;
+        private Empleave _leave;
         public StaffLeaveActions(Empleave obj)
         {
             InitializeComponent();
 
-            _stuleave = obj;
+            _leave = obj;
         }
 
         private void closebtn_Clicked(object sender, EventArgs e)
@@ -36,22 +36,22 @@ namespace PrivaVel.Views
 
             Button btn = (Button)sender;
             var vm=new ApplyLeaveViewModel();
-            vm.LeaveData = _stuleave;
+            vm.LeaveData = _leave;
 
-            var leavetype = "N";
+            var approvehos = "N";
             if (btn.Text == "Reject")
             {
 
-                leavetype = "R";
+                approvehos = "R";
             }
 
             if (btn.Text == "Forward to Principal")
              {
 
-                leavetype = "F";
+                approvehos = "F";
             }
 
-            vm.LeaveData.Approvehos = leavetype;
+            vm.LeaveData.Approvehos = approvehos;
             vm.LeaveData.Hosremarks = txtrem.Text;
 
             vm.UpdateHospitalLeavesCommand.Execute(null);
