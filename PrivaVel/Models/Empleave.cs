@@ -37,15 +37,13 @@ namespace PrivaVel.Models
         {
             get
             {
-                var dt = DateTime.Parse(Fdate);
-                return dt;
+                return DateTime.Parse(Fdate);
             }
         }
         public DateTime? To 
         { 
             get {
-                var dt = DateTime.Parse(Tdate);
-                return dt;
+                return DateTime.Parse(Tdate);
             }
         }
         private bool? inHospital = null;

@@ -153,11 +153,10 @@ private void LoadHospitalLeaves()
 private void UpdateHospitalLeaves()
 {
     IsBusy = true;
-    var response = Task.Run(async () =>
+    Response = Task.Run(async () =>
     {
         return await dataStore.UpdateHospitalLeave(LeaveData).ConfigureAwait(false);
     }).Result;
-    Response = response;
     LoadHospitalLeaves();
     OnPropertyChanged("Myleavelist");
     IsBusy = false;
@@ -165,11 +164,10 @@ private void UpdateHospitalLeaves()
         [RelayCommand()]
 private void PostLeave()
 {
-    var response = Task.Run(async () =>
+    Response = Task.Run(async () =>
     {
         return await dataStore.PostLeave(LeaveData).ConfigureAwait(false);
     }).Result;
-    Response = response;
 }
 
 [RelayCommand()]
@@ -202,11 +200,10 @@ private void LoadBalanceLeave()
 
         public DateTime GetDate()
         {
-            var response = Task.Run(async () =>
+            return Task.Run(async () =>
             {
                 return await dataStore.GetServerDate().ConfigureAwait(false);
             }).Result;
-            return response;
         }
         public Command OpenAction { get; set; }
         public Command OpenAttach { get; set; }

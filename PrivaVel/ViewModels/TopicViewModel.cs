@@ -44,7 +44,7 @@ namespace PrivaVel.ViewModels
             IsBusy = true;
             try
             {
-                var flag = await dataStore.DeletePlan(id);
+                await dataStore.DeletePlan(id);
             }
             catch (Exception ex)
             {

@@ -17,7 +17,7 @@ namespace PrivaVel.Views
             InitializeComponent();
             option = 0;
             date = DateTime.Now;
-            lblmname.Text = (date).ToMonthName();
+            lblmname.Text = date.ToMonthName();
             viewModel.OpenSubject = new Command(e => ExecuteOpenSubject(e));
             
         }
@@ -34,7 +34,7 @@ namespace PrivaVel.Views
             _regno = regno;
             option = 1;
             date = DateTime.Now;
-            lblmname.Text = (date).ToMonthName();
+            lblmname.Text = date.ToMonthName();
             viewModel.Month = DateTime.Now.Month;
             viewModel.Year = DateTime.Now.Year;
             viewModel.StuRegno = regno.Regno;
@@ -64,7 +64,7 @@ namespace PrivaVel.Views
         private void Prevbtn_Tapped(object sender, EventArgs e)
         {
             date = date.AddMonths(-1);
-            lblmname.Text = (date).ToMonthName();
+            lblmname.Text = date.ToMonthName();
             scal.Month = date.Month;
             scal.Year = date.Year;
             viewModel.Month = date.Month;
@@ -77,7 +77,7 @@ namespace PrivaVel.Views
         private void Nxbtn_Tapped(object sender, EventArgs e)
         {
             date = date.AddMonths(1);
-            lblmname.Text = (date).ToMonthName();
+            lblmname.Text = date.ToMonthName();
             scal.Month = date.Month;
             scal.Year = date.Year;
             viewModel.Month = date.Month;

@@ -29,8 +29,7 @@ namespace PrivaVel.Views
 
             if (e.CurrentSelection.Count > 0)
             {
-                Macompanies m;
-                m = (e.CurrentSelection[0] as Macompanies);
+                Macompanies m = e.CurrentSelection[0] as Macompanies;
                 await Navigation.PushAsync(new LoginPage(m));
             }
         }
