@@ -59,9 +59,9 @@ namespace PrivaVel.ViewModels
                 MyCampus = new ObservableCollection<Macompanies>(campus);
                 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                Application.Current.MainPage.DisplayAlert("Error", ex.GetBaseException().Message, "Ok");
             }
             finally
             {

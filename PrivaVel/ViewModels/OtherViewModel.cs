@@ -129,6 +129,7 @@ namespace PrivaVel.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Shell.Current.DisplayAlert("Error", e.GetBaseException().Message, "Ok");
             }
             finally
             {

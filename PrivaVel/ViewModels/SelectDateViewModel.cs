@@ -71,6 +71,7 @@ namespace PrivaVel.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                Shell.Current.DisplayAlert("Error", ex.Message, "Ok");
             }
             finally
             {
@@ -114,6 +115,7 @@ namespace PrivaVel.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                Shell.Current.DisplayAlert("Error", ex.Message, "Ok");
             }
             finally
             {
@@ -138,6 +140,8 @@ namespace PrivaVel.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                AtnSummary.Clear();
+                Shell.Current.DisplayAlert("Error", ex.Message, "Ok");
             }
             finally
             {
@@ -157,11 +161,13 @@ namespace PrivaVel.ViewModels
                 {
                     Chart.Add(item);
                 }
-                OnPropertyChanged("AtnChart");
+                OnPropertyChanged("Chart");
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                Chart.Clear();
+                Shell.Current.DisplayAlert("Error", ex.Message, "Ok");
             }
             finally
             {

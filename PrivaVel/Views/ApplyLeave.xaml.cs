@@ -56,8 +56,12 @@ namespace PrivaVel.Views
             try
             { 
                 FileResult result = await MediaPicker.PickPhotoAsync();
+                if (result == null)
+                {
+                    return;
+                }
                 string filepath = Path.Combine(FileSystem.CacheDirectory, result.FileName); 
-                var stream = await result.OpenReadAsync();
+                using var stream = await result.OpenReadAsync();
                 if (stream !=null)
                 {
                     MemoryStream ms = new MemoryStream();
@@ -72,7 +76,7 @@ namespace PrivaVel.Views
             }
             catch (Exception ex)
             {
-
+                await DisplayAlert("Error", $"Error occured.try again.", "OK");
             }
         }
         async Task LoadPhotoAsync(FileResult vphoto)
@@ -84,7 +88,7 @@ namespace PrivaVel.Views
             try
             {
                 var path = Path.Combine(FileSystem.CacheDirectory, vphoto.FileName);
-                var stream =await vphoto.OpenReadAsync();
+                using var stream =await vphoto.OpenReadAsync();
                 MemoryStream ms = new MemoryStream();
                 stream.Position = 0;
                 await stream.CopyToAsync(ms); 
@@ -107,7 +111,7 @@ namespace PrivaVel.Views
             {
                 var opt = new MediaPickerOptions();
                 opt.Title = "Get Medical Proof Document";
-                photo = await MediaPicker.CapturePhotoAsync();
+                photo = await MediaPicker.CapturePhotoAsync(opt);
                 await LoadPhotoAsync(photo);
             }
             catch (FeatureNotSupportedException fnsEx)
@@ -123,6 +127,7 @@ namespace PrivaVel.Views
             catch (Exception ex)
             {
                 Console.WriteLine($"CapturePhotoAsync THREW: {ex.Message}");
+                await DisplayAlert("Error", $"Error occured.try again.", "OK");
             }
         }
         private async void ToolbarItem_Clicked(object sender, EventArgs e)
@@ -191,12 +196,12 @@ namespace PrivaVel.Views
                 if(viewModel.LeaveData.Leavetype == "Medical")
                 {
                     viewModel.LeaveData.Mimetype = "image/*";
-                    viewModel.LeaveData.Filename = string.Format("{0}-{1}",MyUtils.LoginId , DateTime.Now.ToString("ddMMyyyyhhmm"));
+                    viewModel.LeaveData.Filename = string.Format("{0}-{1}",MyUtils.LoginId , DateTime.Now.ToString("ddMMyyyyHHmm"));
                 }
                 viewModel.PostLeaveCommand.Execute(null);
-                if(!string.IsNullOrEmpty(viewModel.Response)  && viewModel.Response!="OK")
+                if(viewModel.Response!="OK")
                 {
-                    await DisplayAlert("Error",viewModel.Response, "Ok");
+                    await DisplayAlert("Error", string.IsNullOrEmpty(viewModel.Response) ? "Leave not submitted. Please try again." : viewModel.Response, "Ok");
                     viewModel.IsBusy = false;
                     return;
                 }

@@ -58,6 +58,11 @@ namespace PrivaVel.Views
                 if (atntype == 1)
                 {
                     SessionList sessions = (SessionList)picker.SelectedItem;
+                    if (sessions == null)
+                    {
+                        await DisplayAlert("Error", "Session Must Be select", "Ok");
+                        return;
+                    }
                     attendance.Tsession = sessions.Sesname;
                 }
                 attendance.Atnby = MyUtils.EmpCode.ToString();
@@ -81,12 +86,18 @@ namespace PrivaVel.Views
                 attendance.College = MyUtils.College;
                 viewModel.Attendance = attendance;
                 viewModel.PostAtnCommand.Execute(null);
+                if (viewModel.Srno == 0)
+                {
+                    await DisplayAlert("Error", "Attendance not generated. Please try again.", "Ok");
+                    return;
+                }
                 await DisplayAlert("Info", "Attendance Generated successfully.Click OK to update.", "Ok");
                 await Navigation.PushAsync(new UpdateAtn(viewModel.Srno));
             }
             catch(Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                await DisplayAlert("Error", ex.GetBaseException().Message, "Ok");
             }
         }
     }

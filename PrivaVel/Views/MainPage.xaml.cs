@@ -75,9 +75,9 @@ namespace PrivaVel.Views
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-               
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
 
           

@@ -23,6 +23,7 @@ namespace PrivaVel.Views
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
     }

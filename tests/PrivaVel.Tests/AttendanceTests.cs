@@ -84,7 +84,10 @@ namespace PrivaVel.Tests
                 Assert.Contains("\n" + today.ToString("MMMM") + "\n", screen);
                 Assert.EndsWith("\n  BIOCHEMISTRY | 1 | 0 | 0", screen);
                 s.ServerDown();
-                Assert.Contains("\n" + last.ToString("MMMM") + "\n", s.Do("tap 1"));
+                screen = s.Do("tap 1");
+                Assert.Contains("\n" + last.ToString("MMMM") + "\n", screen);
+                Assert.Contains("-- alert: Error: Connection refused", screen);
+                Assert.DoesNotContain("BIOCHEMISTRY | 1", screen);
             }
         }
 
@@ -108,7 +111,9 @@ namespace PrivaVel.Tests
                 Assert.Contains("PRIYA SINGH", screen);
                 Assert.DoesNotContain("RAHUL VERMA", screen);
                 s.ServerDown();
-                Assert.Matches(": days with events .*\\b" + day.Day + "\\(", s.Do("back"));
+                screen = s.Do("back");
+                Assert.Matches(": days with events .*\\b" + day.Day + "\\(", screen);
+                Assert.Contains("-- alert: Error: Connection refused", screen);
             }
         }
 
@@ -149,7 +154,10 @@ namespace PrivaVel.Tests
             using (var s = new Session())
             {
                 s.SignIn("teacher1");
-                var screen = s.Do("tap Attendance", "tap Attendance By Student", "tap Go");
+                var screen = s.Do("tap Attendance", "tap Add New Attendance", "select MBBS", "select ANATOMY", "tap Submit");
+                Assert.Contains("-- alert: Error: Session Must Be select", screen);
+                Assert.StartsWith("== Generate Attendance ==", s.Do("answer Ok"));
+                screen = s.Do("back", "back", "back", "tap Attendance By Student", "tap Go");
                 Assert.Contains("-- alert: Error: Session Must Be select", screen);
                 Assert.StartsWith("== Select Session ==", s.Do("answer Ok"));
                 screen = s.Do("back", "back", "tap Topics", "tap Add", "select MBBS", "select ANATOMY", "tap Save");

@@ -95,7 +95,9 @@ namespace PrivaVel.Tests
             using (var s = new Session())
             {
                 s.SignIn("teacher1");
-                s.Do("tap Attendance", "tap Add New Attendance", "select MBBS", "select ANATOMY", "pick Select a session 2026-27", "tap Submit", "answer Ok");
+                s.Do("tap Attendance", "tap Add New Attendance", "select MBBS", "select ANATOMY", "pick Select a session 2026-27", "network off");
+                Assert.Contains("-- alert: Error: Attendance not generated.", s.Do("tap Submit"));
+                s.Do("answer Ok", "network on", "tap Submit", "answer Ok");
                 var screen = s.Do("tap 3", "tap 7", "tap Save");
                 var sheet = s.Medical.Sheets.Single(x => x.Adate == DateTime.Today && x.Sname == "ANATOMY");
                 Assert.Equal(new[] { "A", "L" }, sheet.Rows.Select(r => r.Attendance));
@@ -114,6 +116,8 @@ namespace PrivaVel.Tests
                 screen = s.Do("back");
                 Assert.Contains("] Alerts & Messages", screen);
                 Assert.All(s.Medical.Alerts.Where(a => a.Empcode == 101), a => Assert.Equal("Y", a.Isread));
+                s.ServerDown();
+                Assert.Contains("-- alert: Error: Connection refused", s.Do("tap Alerts"));
             }
         }
 
@@ -125,6 +129,8 @@ namespace PrivaVel.Tests
                 s.SignIn("teacher1");
                 var screen = s.Do("tap Downloads", "select Leave rules");
                 Assert.Contains("opened: " + s.Medical.Downloads.Single(d => d.Title == "Leave rules").Url, screen);
+                s.ServerDown();
+                Assert.Contains("-- alert: Error: Connection refused", s.Do("back", "tap Downloads"));
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using CollegeApi;
 using Xunit;
@@ -95,6 +96,11 @@ namespace PrivaVel.Tests
                 s.SignIn("teacher1");
                 s.Do("tap Apply Leave", "tap Apply", "pick Select Leave Medical", "tap camera");
                 Assert.Contains("alert: No Camera", s.Do("answer Choose from camera"));
+                var unreadable = Path.Combine(s.Phone.Folder, "Pictures", "a.jpg");
+                File.WriteAllText(unreadable, "not a picture");
+                Assert.Contains("alert: Error: Error occured.try again.", s.Do("answer OK", "tap camera", "answer Choose from gallery"));
+                File.Open(unreadable, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+                File.Delete(unreadable);
                 s.Do("answer OK", "tap camera", "answer Choose from gallery", "date 4 " + Day(30), "type editor FRACTURE");
                 s.Do("tap Select Alternate Teacher", "select DR. VIKRAM MEHTA", "tap tick", "tap Go to dashboard", "tap Apply Leave");
                 Assert.True(s.Medical.Leaves.Single(l => l.Remarks == "FRACTURE").Proofdoc.Length > 0);
@@ -121,6 +127,8 @@ namespace PrivaVel.Tests
                 Assert.Contains("alert: Info: Reason must be specify", s.Do("tap tick"));
                 s.Do("answer Ok", "date 3 " + Day(20), "type editor CONFERENCE");
                 Assert.Contains("alert: Error: A leave is already applied for these dates.", s.Do("tap tick"));
+                s.Do("answer Ok", "date 3 " + Day(40), "network off");
+                Assert.Contains("alert: Error: Leave not submitted.", s.Do("tap tick"));
                 Assert.Equal(3, s.Medical.Leaves.Count);
             }
         }

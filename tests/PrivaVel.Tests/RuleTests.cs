@@ -39,6 +39,7 @@ namespace PrivaVel.Tests
                 s.SignIn("teacher1");
                 s.ServerDown();
                 Assert.StartsWith("== Dashboard ==\nflyout: WELCOME | DR. ANITA RAO", s.Do("restart"));
+                Assert.Contains("No Data Found\n-- alert: Error: Connection refused", s.Do("menu Logout"));
             }
         }
 
